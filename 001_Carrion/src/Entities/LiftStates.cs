@@ -1,0 +1,8 @@
+namespace Carrion.Entities {
+	
+	public enum LiftStates {
+		Stationary = 0,
+		MovingUp = 1,
+		MovingDown = 2
+	}
+}

@@ -1,0 +1,7 @@
+namespace Carrion {
+	
+	public enum FlipState {
+		Left = 0,
+		Right
+	}
+}

@@ -1,0 +1,6 @@
+namespace Carrion {
+	
+	public enum ObjectAnims {
+		Crate = 9
+	}
+}

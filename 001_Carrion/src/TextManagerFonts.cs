@@ -1,0 +1,10 @@
+namespace Carrion {
+	
+	public enum TextManagerFonts {
+		IconText,
+		IconTextBig,
+		TutorialTextBig,
+		TutorialTextBigger,
+		TutorialTextMed
+	}
+}
