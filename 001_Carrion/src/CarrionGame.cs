@@ -1,7 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using RallaNo;
-using RallaNo.States;
 using RallaNo.Graphics;
 using Carrion.MainStates;
 

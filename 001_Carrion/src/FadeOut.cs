@@ -5,9 +5,7 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
 using RallaNo;
 using RallaNo.Graphics;
-using RallaNo.Graphics.UI;
 using Xclna.Xna.Animation;
-using Xclna.Xna.Animation.Controllers;
 using Carrion;
 
 namespace Carrion

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using RallaNo;
 using RallaNo.GameWorld;
 using RallaNo.MapEngine;
-using RallaNo.GameWorld.Components;
 using RallaNo.Physics.Dynamics;
 using Microsoft.Xna.Framework;
 namespace Carrion

@@ -325,7 +325,8 @@ namespace Carrion
             if (Mode == HighScoreMode.UploadingToServer1)
             {
                 Uploader.Send(ToAddAfterNameEntry);
-                Mode = HighScoreMode.CycleOnline;
+                if (Mode == HighScoreMode.UploadingToServer1)
+                    Mode = HighScoreMode.CycleOnline;
             }
 
             if (Mode == HighScoreMode.CycleOnline 

@@ -5,7 +5,6 @@ using RallaNo;
 using RallaNo.MapEngine;
 using RallaNo.Graphics;
 using RallaNo.GameWorld;
-using Carrion.Animations;
 
 namespace Carrion
 {

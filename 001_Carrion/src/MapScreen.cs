@@ -7,11 +7,6 @@ using RallaNo.GameWorld;
 using RallaNo.Camera;
 using RallaNo.Input;
 using RallaNo.Physics;
-using RallaNo.Graphics.Sprites;
-using RallaNo.Graphics.UI;
-using RallaNo.Graphics.VFX;
-using RallaNo.Graphics.PostFX;
-using RallaNo.Audio;
 using Carrion.Entities;
 
 namespace Carrion

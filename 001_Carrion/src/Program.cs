@@ -28,7 +28,7 @@ namespace Carrion
 
                 if (bStartGame)
                 
-                 using (Game1 game = new Game1())
+                 using (CarrionGame game = new CarrionGame())
                     {
                         game.Run();
                     }                

@@ -5,8 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using RallaNo;
 using RallaNo.Input;
 using RallaNo.Graphics;
-using RallaNo.Graphics.UI;
-using RallaNo.Graphics.UI.Widgets;
 
 namespace Carrion
 {

@@ -2,15 +2,12 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using RallaNo.GameWorld;
 using RallaNo.Physics.Dynamics;
 using RallaNo.Physics.Collisions;
 using RallaNo;
-using RallaNo.Textures;
-using RallaNo.Animation;
 namespace Carrion.Entities
 {
     public class Lift : GameEntity

@@ -314,7 +314,7 @@ namespace Carrion.Entities
             {
                 if (TutorialManager.TutorialStage is Carrion.TutorialStages.TutorialOpening)
                 {
-                    if ((TutorialManager.TutorialStage as Carrion.TutorialStages.TutorialOpening).TutState == Carrion.TutorialStages.TutorialOpeningStates.Start
+                    if ((TutorialManager.TutorialStage as Carrion.TutorialStages.TutorialOpening).TutState == Carrion.TutorialStages.TutorialOpeningStates.HerbertWorking
                         || (TutorialManager.TutorialStage as Carrion.TutorialStages.TutorialOpening).TutState == Carrion.TutorialStages.TutorialOpeningStates.SomeoneAtDoor
                         || (TutorialManager.TutorialStage as Carrion.TutorialStages.TutorialOpening).TutState == Carrion.TutorialStages.TutorialOpeningStates.SomeoneAtDoor2
                         || (TutorialManager.TutorialStage as Carrion.TutorialStages.TutorialOpening).TutState == Carrion.TutorialStages.TutorialOpeningStates.Deadies)

@@ -4,15 +4,12 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using RallaNo;
 using RallaNo.Camera;
 using RallaNo.GameWorld;
 using RallaNo.MapEngine;
-using RallaNo.Animation;
 using RallaNo.Physics;
 using RallaNo.Graphics;
 

@@ -7,8 +7,6 @@ using RallaNo;
 using RallaNo.Graphics;
 using RallaNo.Input;
 using RallaNo.Camera;
-using RallaNo.Lighting.Deferred;
-using RallaNo.Graphics.VFX;
 using RallaNo.GameWorld;
 
 namespace Carrion.MainStates
@@ -48,7 +46,7 @@ namespace Carrion.MainStates
 
             if (ControlSystemManager.Get().Systems[0].Pressed(ControlSystemButtons.SpecialX))
             {
-                if (HighScoreManager.Manager.Mode == HighScoreMode.CycleOnline || HighScoreManager.Manager.Mode == HighScoreMode.CycleOffline)
+                if (HighScoreManager.Manager.Mode == HighScoreMode.CycleOnline || HighScoreManager.Manager.Mode == HighScoreMode.Cycle)
                 {
                     ControlSystemManager.Get().Update();
                     Engine.Get().Game.Exit();

@@ -180,7 +180,7 @@ namespace Carrion.MainStates {
 			MapScreen.Update(gameTime);
 
 			if(CharacterManager.bGameOver) {
-				return StateAction.Continue;
+				return StateAction.End;
 			}
 
 			return StateAction.Idle;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Net;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using RallaNo.MapEngine;
@@ -11,8 +9,6 @@ using RallaNo;
 using RallaNo.Camera;
 using RallaNo.Graphics;
 using RallaNo.Input;
-using RallaNo.UI.Widgets;
-using RallaNo.UI;
 using RallaNo.GameWorld;
 
 

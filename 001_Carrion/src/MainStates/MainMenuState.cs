@@ -6,15 +6,12 @@ using Microsoft.Xna.Framework.Graphics;
 using RallaNo;
 using RallaNo.GameWorld;
 using RallaNo.Input;
-using RallaNo.Particles;
 using RallaNo.Camera;
-using RallaNo.Graphics.Bloom;
 using RallaNo.Graphics;
 using Microsoft.Xna.Framework.Input;
 
 
 #if XBOX360
-using RallaNo.Input.ControlManager;
 
 
 #endif

@@ -2,18 +2,12 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using RallaNo;
-using RallaNo.Animation;
-using RallaNo.Projectiles;
-using RallaNo.Inventory;
 using RallaNo.GameWorld;
 using RallaNo.Camera;
 using RallaNo.Graphics;
-using Carrion.Animations;
 using Carrion.MainStates;
 using Carrion.Entities;
 

@@ -1,7 +1,5 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Xclna.Xna.Animation.Graphics;
-using RallaNo.Animation;
 using System.Windows.Forms;
 
 namespace RallaNo.Graphics

@@ -4,14 +4,10 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using RallaNo.GameWorld;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Content;
 using System.IO;
 using Xna = Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Content.Pipeline;
-using Microsoft.Xna.Framework.Content.Pipeline.Graphics;
 using RallaNo.Camera;
-using RallaNo.File;
 using Xclna.Xna.Animation;
 
 namespace RallaNo.MapEngine

@@ -1,0 +1,1 @@
+// Placeholder: polygon shader (3D draws nothing in this build).

@@ -1,0 +1,1 @@
+// Placeholder: skinned-model shader (3D draws nothing in this build).

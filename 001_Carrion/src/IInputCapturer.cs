@@ -1,0 +1,7 @@
+namespace Carrion {
+	
+	public interface IInputCapturer {
+		void Dispose();
+		IInputReceiver InputReceiver { get; set; }
+	}
+}

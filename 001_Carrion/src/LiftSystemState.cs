@@ -1,8 +1,0 @@
-namespace Carrion {
-	
-	public enum LiftSystemState {
-		Off = 0,
-		Up = 1,
-		Down = 2
-	}
-}

@@ -1,0 +1,10 @@
+namespace RallaNo.GameWorld
+{
+    public enum Facing
+    {
+        Left,
+        Right,
+        LEFT = Left,
+        RIGHT = Right
+    }
+}

@@ -1,0 +1,12 @@
+namespace RallaNo.MapEngine
+{
+    /// <summary>
+    /// A place where the player may start.
+    /// </summary>
+    public class SpawnPosition
+    {
+        public float x;
+        public float y;
+        public MapLayer Layer;
+    }
+}
