@@ -71,9 +71,9 @@ namespace Carrion.Tests
             }
         }
 
-        public void KeyDown(string key) { Xdotool("keydown " + key); Step(2); }
+        public void KeyDown(string key) { Xdotool("keydown " + key); }
 
-        public void KeyUp(string key) { Xdotool("keyup " + key); Step(2); }
+        public void KeyUp(string key) { Xdotool("keyup " + key); }
 
         public void Type(string text) { Xdotool("type --delay 20 '" + text + "'"); Step(3); }
 
