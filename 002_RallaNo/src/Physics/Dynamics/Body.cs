@@ -12,7 +12,7 @@ namespace RallaNo.Physics.Dynamics
         public Vector2 LinearVelocity;
         public float Rotation;
         public float AngularVelocity;
-        public float Mass = 1;
+        internal float Mass = 1;
         public bool Enabled = true;
         public bool IgnoreGravity;
 

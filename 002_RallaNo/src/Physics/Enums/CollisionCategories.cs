@@ -19,13 +19,14 @@ namespace RallaNo.Physics.Enums
 
         Ground = Cat1,                      // floors and stair steps: the default category of every geom
         Player = Cat2,                      // Herbert; coppers allow Cat2 so that they can kick him
-        StepUp = Cat3,                      // steps that walking zombies climb; lifts pass through Cat3
-        Visitor = Cat4,                     // kicks skip Cat4 (player: Visitor, copper: Cat4); lifts pass through
-        BuildingAndLiftWalls = Cat5,        // coppers collide with Cat5 only while inside; lifts pass through
-        LargePlatform = Cat6,               // platforms the player passes through
-        Character01 = Cat7,                 // upright zombies; coppers set themselves to Cat7
+        Visitor = Cat4,                     // kicks skip Cat4 (player: Visitor, copper: Cat4); lift cars pass through
+        StepUp = Cat4,                      // same bit as Visitor: walking zombies collide with it, lying ones do not
+        BuildingAndLiftWalls = Cat5,        // coppers collide with Cat5 only while inside; lift cars pass through
+        BodyPartCollidesWithGround = Cat6,  // lying and pass-through zombies: they rest on ground, lifts and each other
+        LargePlatform = Cat6,               // same bit: the player (who disallows it) passes through those zombies
+        Character01 = Cat9,                 // walking zombies; not Cat7, the coppers' bit, so that a zombie making
+                                            // way for a copper (it disallows Character01) still touches it
         Lift = Cat8,                        // lift guards the player passes through; the lift cars are Cat11
-        BodyPartCollidesWithGround = Cat9,  // lying zombies
-        StepDown = Cat10,                   // steps that walking zombies pass through; lifts pass through Cat10
+        StepDown = Cat10,                   // steps that walking zombies pass through; lift cars pass through Cat10
     }
 }
