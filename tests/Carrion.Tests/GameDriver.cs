@@ -26,6 +26,17 @@ namespace Carrion.Tests
             Game.Tick();
         }
 
+        /// <summary>
+        /// Skips the intro and starts a game at the given narration level, as the menu does, and steps until it is in play.
+        /// </summary>
+        public void StartPlaying(int narrationLevel)
+        {
+            Microsoft.Win32.Registry.SetValue("HKEY_LOCAL_MACHINE\\Software\\Fabrikam Studio\\Carrion\\", "TutorialLevel", narrationLevel.ToString());
+            Key("Escape", "Return", "Return");
+            Assert.True(StepUntil(() => Current is Carrion.MainStates.InGameState, 400));
+            Step(200);
+        }
+
         public State Current
         {
             get
