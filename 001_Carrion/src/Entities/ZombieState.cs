@@ -1,11 +1,14 @@
 namespace Carrion.Entities {
 	
-	// ZombieStates under the names Zombie.cs uses.
 	public enum ZombieState {
-		Dead = (int)ZombieStates.Dead,
-		Reanimating = (int)ZombieStates.Reanimating,
-		Walk = (int)ZombieStates.Shuffling,
-		Biting = (int)ZombieStates.Eating,
-		KickUpFlip = (int)ZombieStates.BeingKicked
+		Dead = 0,
+		Reanimating = 1,
+		Shuffling = 2,
+		Eating = 3,
+		BeingKicked = 4,
+		// the names Zombie.cs uses
+		Walk = Shuffling,
+		Biting = Eating,
+		KickUpFlip = BeingKicked
 	}
 }

@@ -19,13 +19,10 @@ namespace Microsoft.Xna.Framework
         TimeSpan totalGameTime;
         bool bExited;
 
-        public event EventHandler Exiting;
-
         public GameComponentCollection Components { get; } = new GameComponentCollection();
         public ContentManager Content { get; } = new ContentManager();
         public GameWindow Window { get; } = new GameWindow();
         public GraphicsDevice GraphicsDevice { get; private set; }
-        public bool IsMouseVisible { get; set; }
 
         // Ticks at 60 Hz of wall-clock time; a stall of over a quarter second is not caught up.
         public void Run()
@@ -54,7 +51,7 @@ namespace Microsoft.Xna.Framework
                 int width = GraphicsDeviceManager?.PreferredBackBufferWidth ?? 1280;
                 int height = GraphicsDeviceManager?.PreferredBackBufferHeight ?? 768;
                 GraphicsDevice = new GraphicsDevice(width, height);
-                form = new GameForm(GraphicsDevice) { Text = Window.Title };
+                form = new GameForm(GraphicsDevice);
                 form.FormClosed += delegate { Exit(); };
                 Window.Form = form;
                 form.Show();
@@ -82,7 +79,6 @@ namespace Microsoft.Xna.Framework
             if (bExited)
                 return;
             bExited = true;
-            Exiting?.Invoke(this, EventArgs.Empty);
             form?.Close();
         }
 

@@ -7,23 +7,10 @@ namespace Microsoft.Xna.Framework
     public class GameWindow
     {
         internal Form Form;
-        string title = "";
-
         internal GameWindow()
         {
         }
 
         public IntPtr Handle => Form.Handle;
-
-        public string Title
-        {
-            get { return title; }
-            set
-            {
-                title = value;
-                if (Form != null)
-                    Form.Text = value;
-            }
-        }
     }
 }

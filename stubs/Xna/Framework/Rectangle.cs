@@ -33,10 +33,5 @@ namespace Microsoft.Xna.Framework
         {
             return value.X < Right && X < value.Right && value.Y < Bottom && Y < value.Bottom;
         }
-
-        public bool Contains(int x, int y)
-        {
-            return X <= x && x < Right && Y <= y && y < Bottom;
-        }
     }
 }

@@ -29,11 +29,6 @@ namespace Microsoft.Xna.Framework
             Y /= length;
         }
 
-        public static float Distance(Vector2 value1, Vector2 value2)
-        {
-            return (value1 - value2).Length();
-        }
-
         public static Vector2 Transform(Vector2 position, Matrix matrix)
         {
             return new Vector2(position.X * matrix.M11 + position.Y * matrix.M21 + matrix.M41,

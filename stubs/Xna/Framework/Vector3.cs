@@ -39,11 +39,6 @@ namespace Microsoft.Xna.Framework
             Z /= length;
         }
 
-        public static float Distance(Vector3 value1, Vector3 value2)
-        {
-            return (value1 - value2).Length();
-        }
-
         internal static float Dot(Vector3 a, Vector3 b)
         {
             return a.X * b.X + a.Y * b.Y + a.Z * b.Z;

@@ -21,10 +21,5 @@ namespace Microsoft.Xna.Framework.Input
         {
             return !IsKeyDown(key);
         }
-
-        public Keys[] GetPressedKeys()
-        {
-            return (Keys[])(pressedKeys ?? new Keys[0]).Clone();
-        }
     }
 }
