@@ -142,32 +142,6 @@ namespace Carrion.Tests
             Assert.Equal("R2L", FlipPlatformManager.SwitchMap["SwitchStairs2"].Anim);
         }
 
-        static string ScoreShown()
-        {
-            var boxes = (List<TextBox>)typeof(TextManager).GetField("TextBoxThisFrameList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            return boxes.Find(b => b.Text.StartsWith("Score: ")).Text;
-        }
-
-        [Fact]
-        public void FoolingAVisitorRaisesTheScoreShown()
-        {
-            using var g = Play();
-            Assert.Equal("Score: 0", ScoreShown());
-            Assert.True(g.StepUntil(() => CharacterManager.VisitorList.Count > 0, 60));
-            Visitor v = CharacterManager.VisitorList[0];
-            v.Position = new Vector2(1090, 5950); // at door 1
-            Player.Position = new Vector2(1200, 5950); // near enough to answer
-            Assert.True(g.StepUntil(() => v.State == VisitorState.RequestingFriendSuccess, 400));
-            Player.Position = new Vector2(1600, 5950); // out of the friend's way
-            Walking(v.ZombieFriend, v.Position.X + 100, Facing.Left);
-            Assert.True(g.StepUntil(() => CharacterManager.VisitorsFooled == 1, 120));
-            Assert.Equal(VisitorState.ReanimateZombie, v.State);
-            Assert.Equal(v.WaitingForFriendScore * 10, Player.Score);
-            Assert.True(Player.Score > 0);
-            g.Step(1);
-            Assert.Equal("Score: " + Player.Score, ScoreShown());
-        }
-
         // The physics rules: contacts reach the entities through the world; the rest on a simulator of their own.
 
         /// <summary>Logs each side the world reports touching, as "?" when its geom's Hit flag is not set.</summary>

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using Carrion.Entities;
 using Carrion.MainStates;
 using Carrion.TutorialStages;
@@ -108,6 +110,12 @@ namespace Carrion.Tests
             }
         }
 
+        static string ScoreShown()
+        {
+            var boxes = (List<TextBox>)typeof(TextManager).GetField("TextBoxThisFrameList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return boxes.Find(b => b.Text.StartsWith("Score: ")).Text;
+        }
+
         [Fact]
         public void FooledVisitorScoresTenTimesItsWaitingScoreAndLeavesContent()
         {
@@ -120,6 +128,8 @@ namespace Carrion.Tests
                 Assert.True(g.StepUntil(() => v.State == (int)VisitorStates.LeavingContent, 400));
                 Assert.InRange(v.WaitingForFriendScore, 1100, 1190);
                 Assert.Equal(v.WaitingForFriendScore * 10, Player.Score);
+                g.Step(1);
+                Assert.Equal("Score: " + Player.Score, ScoreShown());
                 Assert.Equal(1, CharacterManager.VisitorsFooled);
                 Assert.Same(Visitor.VisitorHappy, Iconatron.GetIcon(v));
                 Assert.Empty(CharacterManager.CopperList);
