@@ -1,7 +1,7 @@
 namespace RallaNo.GameWorld
 {
     /// <summary>
-    /// Values of GameEntity.State shared by the characters. For zombies they line up with ZombieStates
+    /// Values of GameEntity.State shared by the characters. For zombies they line up with ZombieState
     /// (Dead, Reanimating, Shuffling, Eating, BeingKicked), for the player with PlayerStates
     /// (Standing, Jumping = Mid_Air, Falling = Gliding).
     /// </summary>
