@@ -56,6 +56,7 @@ namespace RallaNo
 
         public void DrawViewports(GameTime gameTime, EVDATIXSpriteBatch batch)
         {
+            MapEngine.ModelManager.Draw(gameTime);
             GameWorld.GameWorld.Get().Draw(gameTime, batch);
         }
 

@@ -71,10 +71,12 @@ namespace Carrion.Tests
                 Assert.Equal("0", (string)Microsoft.Win32.Registry.GetValue(Key, "TutorialLevel", null));
                 Assert.True(g.StepUntil(() => g.Current is InGameState, 400));
             }
+            Globals.NarrationLevel = 2;
             using (var g = new GameDriver())
             {
                 ToMenu(g);
                 Assert.Equal(0, Globals.NarrationLevel);
+                Assert.Equal(3, ((Menu)Private(g.Current, "NarrationMenu")).SelectedIndex);
             }
         }
 

@@ -24,6 +24,8 @@ namespace Carrion.Tests
             TimerManager.Time = TimeSpan.Zero; // the clock of an earlier game in this process
             Game = new CarrionGame();
             Game.Tick();
+            // No window manager under Xvfb: keys go to the focused window, else to the one under the pointer.
+            Xdotool("windowfocus --sync " + Game.Window.Handle);
         }
 
         /// <summary>

@@ -23,15 +23,17 @@ namespace Carrion.Tests
             e.Position = new Vector2(x, e.Position.Y);
         }
 
-        /// <summary>Starts a game without narration; the first visitor walks the last 100 units to door 1 and knocks, Herbert far off.</summary>
+        /// <summary>Starts a game without narration; the first visitor walks the last 250 units to door 1, past Herbert
+        /// standing out of answering distance, and knocks.</summary>
         static Visitor Knocking(GameDriver g)
         {
             g.StartPlaying(0);
             Assert.True(g.StepUntil(() => CharacterManager.VisitorList.Count == 1, 200));
             Visitor v = CharacterManager.VisitorList[0];
-            Place(Player, 1700);
-            Place(v, v.DoorLocation.x - 100);
-            Assert.True(g.StepUntil(() => v.State == (int)VisitorStates.Knocking, 120));
+            Place(Player, v.DoorLocation.x - 180);
+            Place(v, v.DoorLocation.x - 250);
+            Assert.True(g.StepUntil(() => v.State == (int)VisitorStates.Knocking, 200));
+            Assert.True(v.Position.X > Player.Position.X + 150);
             return v;
         }
 

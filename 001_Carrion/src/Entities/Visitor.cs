@@ -88,6 +88,7 @@ namespace Carrion.Entities
 
             Collision.SinceHitBottom = 10000;
             SetToCollisionCategory(CollisionCategories.Visitor);
+            DisallowCollisionWithCategory(CollisionCategories.Player);
         }
 
         public Vector3 GetTrackedPosition()
