@@ -9,6 +9,6 @@ namespace Xclna.Xna.Animation
         {
         }
 
-        public Texture2D Texture { get; set; }
+        public Texture2D Texture { get; }
     }
 }

@@ -9,6 +9,6 @@ namespace Xclna.Xna.Animation
 
         public AnimationController CurrentController { get; set; }
         public AnimationController CurrentBlendController { get; set; }
-        public float BlendFactor { get; set; }
+        public float BlendFactor { set { } }
     }
 }

@@ -18,7 +18,7 @@ namespace Xclna.Xna.Animation
 
         public Dictionary<string, AnimationInfo> Animations { get; } = new Dictionary<string, AnimationInfo>();
         public List<BonePose> BonePoses { get; } = new List<BonePose> { new BonePose() };
-        public Matrix World { get; set; }
+        public Matrix World { set { } }
         public bool bAnimating = true;
         public bool bStopAfterFirstFrame;
     }

@@ -6,7 +6,6 @@ namespace Carrion.Entities {
 		Shuffling = 2,
 		Eating = 3,
 		BeingKicked = 4,
-		// the names Zombie.cs uses
 		Walk = Shuffling,
 		Biting = Eating,
 		KickUpFlip = BeingKicked

@@ -1,5 +1,4 @@
 // Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Audio), written from the game's callers: silent XACT; no file is read and every cue finishes at once.
-using System;
 
 namespace Microsoft.Xna.Framework.Audio
 {
@@ -37,7 +36,7 @@ namespace Microsoft.Xna.Framework.Audio
         }
     }
 
-    public class Cue : IDisposable
+    public class Cue
     {
         internal Cue(string name)
         {
@@ -65,25 +64,20 @@ namespace Microsoft.Xna.Framework.Audio
         public void SetVariable(string name, float value)
         {
         }
-
-        public void Dispose()
-        {
-        }
     }
 
     public enum AudioStopOptions
     {
-        AsAuthored,
         Immediate
     }
 
     public class AudioListener
     {
-        public Vector3 Position { get; set; }
+        public Vector3 Position { set { } }
     }
 
     public class AudioEmitter
     {
-        public Vector3 Position { get; set; }
+        public Vector3 Position { set { } }
     }
 }

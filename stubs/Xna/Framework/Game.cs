@@ -57,7 +57,6 @@ namespace Microsoft.Xna.Framework
                 form.Show();
                 form.Activate();
                 Initialize();
-                LoadContent();
             }
             Application.DoEvents();
             if (bExited)
@@ -83,10 +82,6 @@ namespace Microsoft.Xna.Framework
         }
 
         protected virtual void Initialize()
-        {
-        }
-
-        protected virtual void LoadContent()
         {
         }
 

@@ -55,16 +55,16 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class BasicEffect : Effect
     {
-        public bool LightingEnabled { get; set; }
-        public bool FogEnabled { get; set; }
-        public Vector3 DiffuseColor { get; set; }
+        public bool LightingEnabled { set { } }
+        public bool FogEnabled { set { } }
+        public Vector3 DiffuseColor { set { } }
         public BasicDirectionalLight DirectionalLight0 { get; } = new BasicDirectionalLight();
         public BasicDirectionalLight DirectionalLight1 { get; } = new BasicDirectionalLight();
     }
 
     public class BasicDirectionalLight
     {
-        public Vector3 Direction { get; set; }
-        public Vector3 DiffuseColor { get; set; }
+        public Vector3 Direction { set { } }
+        public Vector3 DiffuseColor { set { } }
     }
 }

@@ -12,7 +12,7 @@ namespace Microsoft.Xna.Framework.Graphics
         }
 
         public ModelMeshCollection Meshes { get; } = new ModelMeshCollection();
-        public object Tag { get; set; }
+        public object Tag { get; }
     }
 
     public class ModelMesh

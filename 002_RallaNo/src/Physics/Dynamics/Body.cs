@@ -17,7 +17,7 @@ namespace RallaNo.Physics.Dynamics
         public bool IgnoreGravity;
 
         /// <summary>
-        /// Kept for callers; this simulator never puts bodies to sleep.
+        /// Not read: this simulator never puts bodies to sleep.
         /// </summary>
         public bool IsAutoIdle;
 
