@@ -1,5 +1,4 @@
 // Stand-in for XNA 3.1 (Microsoft.Xna.Framework.Audio), written from the game's callers: silent XACT; no file is read and every cue finishes at once.
-
 namespace Microsoft.Xna.Framework.Audio
 {
     public class AudioEngine
