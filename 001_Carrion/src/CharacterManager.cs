@@ -127,7 +127,7 @@ namespace Carrion
         {
             Zombie z = ZombieList[rand.Next(ZombieList.Count)];
 
-            while (z == LastZombieRequested1 || z == LastZombieRequested2)
+            while ((z == LastZombieRequested1 || z == LastZombieRequested2) && ZombieList.Count > 2)
             {
                 z = ZombieList[rand.Next(ZombieList.Count)];
             }

@@ -441,7 +441,7 @@ namespace Carrion
             if (Character < 32 || Character > 126)
                 return;//Unprintable characters
 
-            if (ToAddAfterNameEntry.Name == null)
+            if (ToAddAfterNameEntry != null && ToAddAfterNameEntry.Name == null)
             {
                 ToAddAfterNameEntry.Name = "";
             }
@@ -469,7 +469,7 @@ namespace Carrion
         {
             if (Key == Keys.Back)//Backspace
             {
-                if (ToAddAfterNameEntry.Name != null && ToAddAfterNameEntry.Name.Length > 0)
+                if (ToAddAfterNameEntry != null && ToAddAfterNameEntry.Name != null && ToAddAfterNameEntry.Name.Length > 0)
                 {
                     ToAddAfterNameEntry.Name = ToAddAfterNameEntry.Name.Substring(0, ToAddAfterNameEntry.Name.Length - 1);
                 }
@@ -477,7 +477,7 @@ namespace Carrion
 
             if (Key == Keys.Enter)
             {
-                if (ToAddAfterNameEntry.Name != null && ToAddAfterNameEntry.Name.Length > 0)
+                if (ToAddAfterNameEntry != null && ToAddAfterNameEntry.Name != null && ToAddAfterNameEntry.Name.Length > 0)
                 {
                     if (Mode == HighScoreMode.InputName)
                     {

@@ -43,11 +43,12 @@ namespace Carrion
         {
             HighScores.Add(new HighScoreEntry(name, score));
             HighScores.Sort(new Comparison<HighScoreEntry>(SortByScore));
-            int Place = 11;
+            int Place = 1;
             foreach (HighScoreEntry entry in HighScores)
             {
                 if (entry.Name == name && entry.Score == score)
                     return Place;
+                Place++;
             }
             return  Place;
         }
@@ -59,6 +60,7 @@ namespace Carrion
             {
                 if (entry.Name == name && entry.Score == score)
                     return Place;
+                Place++;
             }
             return Place;
         }

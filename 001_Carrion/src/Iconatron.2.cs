@@ -256,7 +256,7 @@ namespace Carrion
                                 }
                             }
 
-                            if (objA.bOffBottom || objA.bOffTop || objA.bOffRight || objA.bOffLeft)
+                            if (objB.bOffBottom || objB.bOffTop || objB.bOffRight || objB.bOffLeft)
                             {
                             
                                 // objB gets the mirrored nudge, comparing its position against

@@ -110,6 +110,7 @@ namespace Carrion
 
             foreach (ScriptPosition lift in lifts)
             {
+                if (!lift.name.StartsWith("Lift")) continue;
                 string system = lift.name.Substring(4, 1);
                 if (!SystemMap.ContainsKey(system))
                 {
@@ -140,10 +141,10 @@ namespace Carrion
                 }
 
                 system.SetupLifts();
-                LiftManager.CreateSwitches();
-                FlipPlatformManager.CreateSwitches();
 
             }
+            LiftManager.CreateSwitches();
+            FlipPlatformManager.CreateSwitches();
         }
     }
 }

@@ -63,6 +63,9 @@ namespace Carrion
                 case TextManagerFonts.TutorialTextBig:
                     TextFont = TutorialTextBig;
                     break;
+                case TextManagerFonts.TutorialTextBigger:
+                    TextFont = TutorialTextBigger;
+                    break;
                 case TextManagerFonts.TutorialTextMed:
                     TextFont = TutorialTextMed;
                     break;
@@ -98,6 +101,9 @@ namespace Carrion
                     break;
                 case TextManagerFonts.TutorialTextBig:
                     TextFont = TutorialTextBig;
+                    break;
+                case TextManagerFonts.TutorialTextBigger:
+                    TextFont = TutorialTextBigger;
                     break;
                 case TextManagerFonts.TutorialTextMed:
                     TextFont = TutorialTextMed;

@@ -72,6 +72,7 @@ namespace Carrion
             NewCommand.Entity = Entity;
             NewCommand.X = X;
             NewCommand.Speed = Speed;
+            NewCommand.LastEntityX = Entity.Position.X;
 
             WalkCommandList.Add(NewCommand);
         }

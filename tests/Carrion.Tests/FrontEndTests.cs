@@ -9,7 +9,7 @@ namespace Carrion.Tests
     /// </summary>
     public class FrontEndTests
     {
-        const string Key = "HKEY_LOCAL_MACHINE\\Software\\Fabrikam Studio\\Carrion\\";
+        const string Key = "HKEY_CURRENT_USER\\Software\\Fabrikam Studio\\Carrion\\";
 
         static object Private(object o, string name)
         {

@@ -33,7 +33,7 @@ namespace Carrion.Tests
         /// </summary>
         public void StartPlaying(int narrationLevel)
         {
-            Microsoft.Win32.Registry.SetValue("HKEY_LOCAL_MACHINE\\Software\\Fabrikam Studio\\Carrion\\", "TutorialLevel", narrationLevel.ToString());
+            Microsoft.Win32.Registry.SetValue("HKEY_CURRENT_USER\\Software\\Fabrikam Studio\\Carrion\\", "TutorialLevel", narrationLevel.ToString());
             Key("Escape", "Return", "Return");
             Assert.True(StepUntil(() => Current is Carrion.MainStates.InGameState, 400));
             Step(200);

@@ -31,6 +31,7 @@ namespace Carrion.Tests
         {
             var g = new GameDriver();
             g.StartPlaying(0);
+            CharacterManager.Player.Score = 95000;
             CharacterManager.bGameOver = true;
             Assert.True(g.StepUntil(() => g.Current is GameOverState, 10));
             Assert.True(g.StepUntil(() => g.Current is CreditsState, 400));
@@ -73,6 +74,8 @@ namespace Carrion.Tests
             {
                 EnterName(g, "Herb");
                 Assert.True(Lists(Tables("Tables")[0], "Herb"));
+                int[] places = (int[])typeof(HighScoreManager).GetField("OnlinePlayerPlace", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(HighScoreManager.Manager);
+                Assert.Equal(2, places[(int)ScoreTables.Highscore]); // after the default 100000, so the second row is lit
                 g.Type("n");
                 Assert.Equal(HighScoreMode.Cycle, Mode);
                 g.Key("Escape");

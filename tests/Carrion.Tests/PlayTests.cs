@@ -1,13 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Carrion.Entities;
 using Microsoft.Xna.Framework;
 using RallaNo.GameWorld;
+using RallaNo.MapEngine;
 using RallaNo.Physics;
 using RallaNo.Physics.Collisions;
 using RallaNo.Physics.Dynamics;
 using RallaNo.Physics.Enums;
+using Xclna.Xna.Animation;
 using Xunit;
 
 namespace Carrion.Tests
@@ -113,6 +116,9 @@ namespace Carrion.Tests
         {
             using var g = Play();
             LiftSystem lifts = LiftManager.SystemMap["A"];
+            var animators = new HashSet<object>(ModelManager.InstanceMap.Values.Select(m => m.Animator));
+            GameWorld.Get().EntityList.ForEach(e => animators.Add(e.ModelInstance?.Animator));
+            Assert.All(g.Game.Components.OfType<ModelAnimator>(), a => Assert.Contains(a, animators));
             Player.Position = new Vector2(640, 5950);
             g.Step(10);
             Assert.Equal(LiftSystemState.Off, lifts.LiftSystemState);

@@ -155,6 +155,7 @@ namespace Carrion.Entities
                 return false;
             }
             Geom closestObject = null;
+            float closestDist = MaxKickDistance;
 
             Vector2 PosDiff;
             foreach (Geom geom in Engine.Get().PhysicsSimulator.GeomList)
@@ -167,7 +168,7 @@ namespace Carrion.Entities
                     (PosDiff.X >= 0 && Facing == Facing.Right))
                 {
 
-                    if (!geom.Body.IsStatic && geom != this.Collision && PosDiff.Length() < MaxKickDistance)
+                    if (!geom.Body.IsStatic && geom != this.Collision && PosDiff.Length() < closestDist)
                     {
                         if (geom.AttachedEntity != null && geom.AttachedEntity is Lift)
                         {
@@ -182,6 +183,7 @@ namespace Carrion.Entities
 
                         float dist = PosDiff.Length();
 
+                        closestDist = dist;
                         closestObject = geom;
                     
                     }
@@ -246,16 +248,18 @@ namespace Carrion.Entities
 
 
             ScriptPosition closestSP = null;
+            float closestDist = 60;
 
             Vector2 PosDiff;
 
             foreach (ScriptPosition sp in sps)
             {
                 PosDiff = new Vector2(sp.x,sp.y) - this.Position;
-                if (PosDiff.Length() < 60)
+                if (PosDiff.Length() < closestDist)
                 {
                     float dist = PosDiff.Length();
 
+                    closestDist = dist;
                     closestSP = sp;
 
                 }

@@ -106,13 +106,15 @@ namespace Carrion.Entities
             List<RallaNo.MapEngine.ScriptPosition> SwitchList = GameWorld.Get().Map.GetAllScriptPositionsContainingString("Switch"); // for flip platforms and moving platforms
 
             RallaNo.MapEngine.ScriptPosition ClosestSwitch = null;
+            float ClosestDistance = 100;
 
             foreach (RallaNo.MapEngine.ScriptPosition switchObject in SwitchList)
             {
                 Microsoft.Xna.Framework.Vector2 Distance = new Vector2(switchObject.x, switchObject.y) - Position;
-                if (Distance.Length() < 100)
+                if (Distance.Length() < ClosestDistance)
                 {
                     ClosestSwitch = switchObject;
+                    ClosestDistance = Distance.Length();
                 }
             }
 
@@ -182,6 +184,7 @@ namespace Carrion.Entities
                 return false;
 
             Geom ClosestObject = null;
+            float ClosestDistance = 100;
 
             foreach (Geom object1 in Engine.Get().PhysicsSimulator.GeomList)
             {
@@ -191,13 +194,14 @@ namespace Carrion.Entities
 
                     if ((Distance.X <= 0 && Facing == Facing.Left) || (Distance.X >= 0 && Facing == Facing.Right))
                     {
-                        if (!object1.Body.IsStatic && object1 != Collision && Distance.Length() < 100)
+                        if (!object1.Body.IsStatic && object1 != Collision && Distance.Length() < ClosestDistance)
                         {
                             if (object1.AttachedEntity == null || !(object1.AttachedEntity is Lift))
                             {
                                 if (object1.CollisionCategories != CollisionCategories.Visitor && (Collision.CollidesWith & object1.CollisionCategories) != CollisionCategories.None)
                                 {
                                     ClosestObject = object1;
+                                    ClosestDistance = Distance.Length();
                                 }
                             }
                         }

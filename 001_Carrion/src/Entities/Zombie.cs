@@ -295,15 +295,17 @@ namespace Carrion.Entities
 			List<ScriptPosition> switches = GameWorld.Get().Map.GetAllScriptPositionsContainingString("Switch");
 
 			ScriptPosition NearestSwitch = null;
+			float NearestDistance = 60;
 
-			// The last switch found within 60 units is used, not the closest.
+			// The nearest switch within 60 units is used.
 			foreach (ScriptPosition sp in switches)
 			{
 				Vector2 v = new Vector2(sp.x, sp.y) - Position;
 
-				if (v.Length() < 60)
+				if (v.Length() < NearestDistance)
 				{
 					NearestSwitch = sp;
+					NearestDistance = v.Length();
 
 				}
 			}			
@@ -354,6 +356,8 @@ namespace Carrion.Entities
 						return false;
 					if (NearestSwitch.x < Position.X  && Facing == Facing.RIGHT)
 						return false;
+					if (ls == null)
+						return true;
 
 					int i = 0;
 
@@ -633,7 +637,7 @@ namespace Carrion.Entities
 		}
 
 		/// <summary>
-		/// Mirror of OnCollideLeft for the right side, except that a player bite lasts 300000 ms.
+		/// Mirror of OnCollideLeft for the right side.
 		/// </summary>
 		public override void OnCollideRight(Geom collidedWith, Vector2 normal, Vector2 HitPosition)
 		{
@@ -675,7 +679,7 @@ namespace Carrion.Entities
 									State = (int)ZombieState.Biting;
 
 									BiteVictim = collidedWith.AttachedEntity;
-									BiteTimeout = 300000;
+									BiteTimeout = 30000;
 
 									RallaNo.EVDATIXAudioSystem.PlaySound("Eating1");
 

@@ -384,7 +384,7 @@ namespace Carrion.MainStates
 
             if (bDraw)
             {
-                col = Color.Black;
+                Color col = Color.Black;
 
                 spbatch.Begin(SpriteBlendMode.AlphaBlend);
 

@@ -67,14 +67,15 @@ namespace Carrion.MainStates
 
            TextManager.Purge();
 
-           if (Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\Fabrikam Studio\\Carrion\\", "TutorialLevel", null) == null)
+           if (Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\Fabrikam Studio\\Carrion\\", "TutorialLevel", null) == null)
            {
-               Microsoft.Win32.RegistryKey r = Microsoft.Win32.Registry.LocalMachine.CreateSubKey("Software\\Fabrikam Studio\\Carrion\\");
+               Microsoft.Win32.RegistryKey r = Microsoft.Win32.Registry.CurrentUser.CreateSubKey("Software\\Fabrikam Studio\\Carrion\\");
                r.SetValue("TutorialLevel", "3");
+               r.Close();
            }
            else
            {
-               Globals.NarrationLevel = Convert.ToInt32((string)Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\Fabrikam Studio\\Carrion\\", "TutorialLevel", "3"));
+               Globals.NarrationLevel = Convert.ToInt32((string)Microsoft.Win32.Registry.GetValue("HKEY_CURRENT_USER\\Software\\Fabrikam Studio\\Carrion\\", "TutorialLevel", "3"));
            }
 
            bRunning = true;
@@ -159,7 +160,7 @@ namespace Carrion.MainStates
 
                NarrationMenu.Selected = false;
 
-               Microsoft.Win32.Registry.SetValue("HKEY_LOCAL_MACHINE\\Software\\Fabrikam Studio\\Carrion\\", "TutorialLevel", Convert.ToString(Globals.NarrationLevel));
+               Microsoft.Win32.Registry.SetValue("HKEY_CURRENT_USER\\Software\\Fabrikam Studio\\Carrion\\", "TutorialLevel", Convert.ToString(Globals.NarrationLevel));
 
                FadeOut.SetA(0);
                FadeOut.SetFadeDelay(0);

@@ -126,8 +126,8 @@ namespace RallaNo.Graphics
 
             Vector2 origin2 = new Vector2(rect.Left, rect.Top) + origin;
 
-            Vector2 topLeft = new Vector2(rect.Left, rect.Top) - origin2;
-            Vector2 bottomRight = topLeft + new Vector2(rect.Width, rect.Height);
+            Vector2 topLeft = (new Vector2(rect.Left, rect.Top) - origin2) * scale;
+            Vector2 bottomRight = topLeft + new Vector2(rect.Width, rect.Height) * scale;
             Vector2 translation = origin2;
 
             points[0] = points[3] = topLeft;

@@ -144,13 +144,13 @@ namespace RallaNo.MapEngine
             }
            
 
-            if (NextAnim == Anim)
-                return;
             foreach (BonePose pose in Animator.BonePoses)
             {
                 pose.CurrentController = AnimControllerMap[NextAnim];
                 pose.CurrentBlendController = null;
             }
+            if (NextAnim == Anim)
+                return;
             
             AnimControllerMap[NextAnim].Enabled = true;
             Anim = NextAnim;

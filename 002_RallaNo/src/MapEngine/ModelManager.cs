@@ -82,6 +82,8 @@ namespace RallaNo.MapEngine
         {
             ModelList.Clear();
             ModelMap.Clear();
+            foreach (AnimatedModelInstance instance in InstanceMap.Values)
+                instance.Dispose();
             InstanceMap.Clear();
             SkinnedModelMap.Clear();
         }

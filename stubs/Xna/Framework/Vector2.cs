@@ -49,5 +49,10 @@ namespace Microsoft.Xna.Framework
         {
             return new Vector2(value.X * scaleFactor, value.Y * scaleFactor);
         }
+
+        public static Vector2 operator *(Vector2 value1, Vector2 value2)
+        {
+            return new Vector2(value1.X * value2.X, value1.Y * value2.Y);
+        }
     }
 }
