@@ -360,7 +360,7 @@ namespace Carrion
                 CurrentTable.Draw(
                     batch, HighScoreFont, TitleFont,
                     Device, 
-                    OnlinePlayerPlace[(int)CurrentTableIndex],
+                    OnlinePlayerPlace[CurrentTableIndex],
                     1);
 
                 batch.DrawString(HighScoreFont, "Upload scores to online scoreboard? Y / N",
@@ -373,7 +373,7 @@ namespace Carrion
                 CurrentTable.Draw(
                     batch, HighScoreFont, TitleFont, 
                     Device, 
-                    OnlinePlayerPlace[(int)CurrentTableIndex],
+                    OnlinePlayerPlace[CurrentTableIndex],
                     1);
             }
 
@@ -382,7 +382,7 @@ namespace Carrion
                 CurrentTable.Draw(
                     batch, HighScoreFont, TitleFont,
                     Device,
-                    OnlinePlayerPlace[(int)CurrentTableIndex],
+                    OnlinePlayerPlace[CurrentTableIndex],
                     1);
 
                 batch.DrawString(HighScoreFont, "Uploading, please wait!",
@@ -395,7 +395,7 @@ namespace Carrion
                 CurrentTable.Draw(
                     batch, HighScoreFont, TitleFont,
                     Device,
-                    OnlinePlayerPlace[(int)CurrentTableIndex],
+                    OnlinePlayerPlace[CurrentTableIndex],
                     1);
 
                 batch.DrawString(HighScoreFont, "Uploading, please wait!",
@@ -412,8 +412,8 @@ namespace Carrion
                 OnlineTable.Draw(
                     batch, HighScoreFont, TitleFont, 
                     Device, 
-                    OnlinePlayerPlace[(int)CurrentTableIndex],
-                    OnlinePlaceTopPos[(int)CurrentTableIndex]);
+                    OnlinePlayerPlace[CurrentTableIndex],
+                    OnlinePlaceTopPos[CurrentTableIndex]);
             }
 
             if (Mode == HighScoreMode.InputName)
@@ -421,7 +421,7 @@ namespace Carrion
                 CurrentTable.Draw(
                     batch, HighScoreFont, TitleFont, 
                     Device, 
-                    OnlinePlayerPlace[(int)CurrentTableIndex],
+                    OnlinePlayerPlace[CurrentTableIndex],
                     1);
 
                 batch.DrawString(HighScoreFont, "Enter Name!",

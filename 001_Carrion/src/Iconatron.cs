@@ -377,7 +377,7 @@ namespace Carrion
                 // The countdown can pass below zero; Draw treats anything not above zero as
                 // expired, and a later EnsureShowForMilliseconds simply overwrites it.
                 if (obj.AlwaysShowTime > 0)
-                    obj.AlwaysShowTime -= (float)time.ElapsedGameTime.Milliseconds;
+                    obj.AlwaysShowTime -= time.ElapsedGameTime.Milliseconds;
             }
 
             
@@ -490,7 +490,7 @@ namespace Carrion
                         Alpha = 255;
                     // Drawn white-tinted into the stored rectangle at the texture's native size,
                     // so the texture keeps its own colours and only the alpha varies.
-                    batch.Draw(obj.Texture, obj.AdjustedDisplayRect, new Color((byte)255, (byte)255, (byte)255, (byte)Alpha));
+                    batch.Draw(obj.Texture, obj.AdjustedDisplayRect, new Color(255, 255, 255, (byte)Alpha));
                 }
             }
 

@@ -141,7 +141,7 @@ namespace Carrion
                 }
                 Batch.DrawString(Font, Text, new Vector2((float)TextRect.Left +
                     (DisplayRect.Width / 2) - (Font.MeasureString(Text).X / 2),
-                    (float)TextRect.Top), Color);
+                    TextRect.Top), Color);
 
             }
 
@@ -161,14 +161,14 @@ namespace Carrion
             {
                 Batch.DrawString(Font, Text, new Vector2((float)DisplayRect.Left +
               (DisplayRect.Width / 2) - (Font.MeasureString(Text).X / 2),
-              (float)DisplayRect.Top), Color);
+              DisplayRect.Top), Color);
 
             }else
 
             {
 
-                Batch.DrawString(Font, Text, new Vector2((float)DisplayRect.X,
-              (float)DisplayRect.Y), Color);
+                Batch.DrawString(Font, Text, new Vector2(DisplayRect.X,
+              DisplayRect.Y), Color);
 
             }
         }

@@ -124,7 +124,7 @@ namespace Carrion
 
             TutorialStage = new TutorialOpening();
 
-            StateMachine.AddState(TutorialStage as State);
+            StateMachine.AddState(TutorialStage);
             StateMachine.Start();
             StateMachine.SetLooped(false);
         }
@@ -145,7 +145,7 @@ namespace Carrion
             (TutorialStage as TutorialOneliners).Zombie = Zombie;
             (TutorialStage as TutorialOneliners).TutState = TutorialOnelinersStates.ZombieSwitch;
 
-            StateMachine.AddState(TutorialStage as State);
+            StateMachine.AddState(TutorialStage);
             StateMachine.Start();
             StateMachine.SetLooped(false);
 
@@ -168,7 +168,7 @@ namespace Carrion
             (TutorialStage as TutorialOneliners).TutState = 
                 TutorialOnelinersStates.PersonRuns;
 
-            StateMachine.AddState(TutorialStage as State);
+            StateMachine.AddState(TutorialStage);
             StateMachine.Start();
             StateMachine.SetLooped(false);
             if (!bVisitorFetchPoliceTut)
@@ -196,7 +196,7 @@ namespace Carrion
             (TutorialStage as TutorialOneliners).TutState =
                 TutorialOnelinersStates.SecondReanimation;
 
-            StateMachine.AddState(TutorialStage as State);
+            StateMachine.AddState(TutorialStage);
             StateMachine.Start();
             StateMachine.SetLooped(false);
 
@@ -216,7 +216,7 @@ namespace Carrion
             (TutorialStage as TutorialOneliners).TutState =
                 TutorialOnelinersStates.CopperCaught;
 
-            StateMachine.AddState(TutorialStage as State);
+            StateMachine.AddState(TutorialStage);
             StateMachine.Start();
             StateMachine.SetLooped(false);
 
@@ -239,7 +239,7 @@ namespace Carrion
             (TutorialStage as TutorialOneliners).TutState =
                 TutorialOnelinersStates.WhoopsEaten;
 
-            StateMachine.AddState(TutorialStage  as State);
+            StateMachine.AddState(TutorialStage);
             StateMachine.Start();
             StateMachine.SetLooped(false);
 
@@ -263,7 +263,7 @@ namespace Carrion
             (TutorialStage as TutorialOneliners).TutState =
                 TutorialOnelinersStates.GettingBit;
 
-            StateMachine.AddState(TutorialStage as State);
+            StateMachine.AddState(TutorialStage);
             StateMachine.Start();
             StateMachine.SetLooped(false);
 
@@ -287,7 +287,7 @@ namespace Carrion
             (TutorialStage as TutorialOneliners).TutState =
                 TutorialOnelinersStates.ZombieCollapsed;
 
-            StateMachine.AddState(TutorialStage as State);
+            StateMachine.AddState(TutorialStage);
             StateMachine.Start();
             StateMachine.SetLooped(false);
 
@@ -311,7 +311,7 @@ namespace Carrion
             (TutorialStage as TutorialOneliners).TutState =
                 TutorialOnelinersStates.Switches;
 
-            StateMachine.AddState(TutorialStage  as State);
+            StateMachine.AddState(TutorialStage);
             StateMachine.Start();
             StateMachine.SetLooped(false);
 
@@ -335,7 +335,7 @@ namespace Carrion
             (TutorialStage as TutorialOneliners).TutState =
                 TutorialOnelinersStates.BodiesPileUp;
 
-            StateMachine.AddState(TutorialStage as State);
+            StateMachine.AddState(TutorialStage);
             StateMachine.Start();
             StateMachine.SetLooped(false);
 

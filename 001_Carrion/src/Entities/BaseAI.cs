@@ -7,7 +7,7 @@ namespace Carrion.Entities
     {
         public enum States
         {
-            Dead = (int)ZombieState.Dead
+            Dead = ZombieState.Dead
         }
     }
 }

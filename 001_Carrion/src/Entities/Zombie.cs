@@ -476,10 +476,10 @@ namespace Carrion.Entities
 			// its WaitingForFriendScore, e.g. 15 gives 150. Otherwise the zombie turns around.
 			if (collidedWith.AttachedEntity is Visitor && (collidedWith.AttachedEntity as Visitor).ZombieFriend == this)
 			{
-				if ((collidedWith.AttachedEntity as Visitor).State == (int)VisitorState.AbandonedByZombie)
+				if ((collidedWith.AttachedEntity as Visitor).State == VisitorState.AbandonedByZombie)
 				{
 					CharacterManager.VisitorsFooled++;
-					(collidedWith.AttachedEntity as Visitor).State = (int)VisitorState.ReanimateZombie;
+					(collidedWith.AttachedEntity as Visitor).State = VisitorState.ReanimateZombie;
 					Iconatron.SetIcon(Visitor.VisitorHappy, (collidedWith.AttachedEntity as Visitor));
 					CharacterManager.Player.Score +=( (collidedWith.AttachedEntity as Visitor).WaitingForFriendScore) * 10;
 				}
@@ -577,7 +577,7 @@ namespace Carrion.Entities
 
 								if (collidedWith.AttachedEntity is Visitor)
 								{
-									if ((collidedWith.AttachedEntity as Visitor).State == (int)VisitorState.ReanimateZombie || (collidedWith.AttachedEntity as Visitor).State == (int)VisitorState.BehindClosedDoor && ReanimationCount < 3)
+									if ((collidedWith.AttachedEntity as Visitor).State == VisitorState.ReanimateZombie || (collidedWith.AttachedEntity as Visitor).State == VisitorState.BehindClosedDoor && ReanimationCount < 3)
 									{
 										ValidBite = false;
 									}
@@ -659,7 +659,7 @@ namespace Carrion.Entities
 
 								if (collidedWith.AttachedEntity is Visitor)
 								{
-									if ((collidedWith.AttachedEntity as Visitor).State == (int)VisitorState.ReanimateZombie || (collidedWith.AttachedEntity as Visitor).State == (int)VisitorState.BehindClosedDoor && ReanimationCount < 3)
+									if ((collidedWith.AttachedEntity as Visitor).State == VisitorState.ReanimateZombie || (collidedWith.AttachedEntity as Visitor).State == VisitorState.BehindClosedDoor && ReanimationCount < 3)
 									{
 										ValidBite = false;
 									}
@@ -811,7 +811,7 @@ namespace Carrion.Entities
 						((PlayerEntity)BiteVictim).BeingBittenBy = this;
 					}
 					else if (BiteVictim.GetType() == typeof(Visitor))
-						((Visitor)BiteVictim).State = (int)VisitorState.BeingEaten;
+						((Visitor)BiteVictim).State = VisitorState.BeingEaten;
 
 					if (v.Length() > 150f || BiteTimeout <= 0.0f)
 					{

@@ -393,7 +393,7 @@ namespace Carrion.MainStates
                     spbatch.Draw(AssetManager.Get().GetTexture("UI/Title_Logo_Big"),
                         ScreenSize,
                         SourceRect,
-                        new Color((byte)255, (byte)255, (byte)255, (byte)(255 - FadeOut.Alpha)));
+                        new Color(255, 255, 255, (byte)(255 - FadeOut.Alpha)));
                 }
                 else
                 {
