@@ -50,7 +50,7 @@ namespace Carrion.Entities
 
         public override void Initialise()
         {
-            State = 0;
+            State = (int)CopperStates.Arriving;
             Width = 40;
             Height = 88;
 
@@ -210,7 +210,7 @@ namespace Carrion.Entities
                 if (closestObject.AttachedEntity != null && closestObject.AttachedEntity.GetType() == typeof(PlayerEntity))
                 {
                     ((PlayerEntity)closestObject.AttachedEntity).AttachToFloor = false;
-                    ((PlayerEntity)closestObject.AttachedEntity).State = 2;
+                    ((PlayerEntity)closestObject.AttachedEntity).State = GameEntityState.Mid_Air;
                     ((PlayerEntity)closestObject.AttachedEntity).Facing = this.Facing;
                 }
                 closestObject.SinceHitBottom = 10000;
@@ -472,7 +472,7 @@ namespace Carrion.Entities
             {
 
 
-                if (State == 0)
+                if (State == (int)CopperStates.Arriving)
                 {
                     if (Math.Abs(DoorLocation.x - Position.X) > 16)
                     {              
@@ -494,13 +494,13 @@ namespace Carrion.Entities
                     {
                         ZombieFriend = CharacterManager.GetRandomZombie();
                         Iconatron.TrackObject(WhoTexture, this);
-                        State = 1;
+                        State = (int)CopperStates.Knocking;
 
                         BlendTo3DAnim("Idle", true, 200);
                     }
 
                 }
-                else if (State == 1)
+                else if (State == (int)CopperStates.Knocking)
                 {
                     this.nWaitForAnswerTimeout--;
                     if (this.nWaitForAnswerTimeout > 0)
@@ -523,12 +523,12 @@ namespace Carrion.Entities
                         }
                         else
                         {
-                            State = 4;
+                            State = (int)CopperStates.Wandering;
                             AllowCollisionWithCategory(CollisionCategories.Cat5);
                         }
                     }
                 }
-                else if (State == 4 && !bOnLift)
+                else if (State == (int)CopperStates.Wandering && !bOnLift)
                 {
                     TimeInBuilding -= time.ElapsedGameTime.Milliseconds;
                     if (Facing == Facing.Right)
@@ -558,11 +558,11 @@ namespace Carrion.Entities
                         CharacterManager.RemoveCopper(this);
                     }
                 }
-                else if (State == 3)
+                else if (State == (int)CopperStates.GettingEaten)
                 {
                     BlendTo3DAnim("GetBit", true, 100);
                 }
-                else if (State == 5)
+                else if (State == (int)CopperStates.Leaving)
                 {
                     DisallowCollisionWithCategory(CollisionCategories.Cat5);
                     if (Math.Abs(SpawnLocation.x - Position.X) > 16)

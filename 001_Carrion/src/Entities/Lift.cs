@@ -29,7 +29,7 @@ namespace Carrion.Entities
             Height = 32;
             Mass = 1000000f;
             base.Initialise();
-            State = 0;
+            State = (int)LiftStates.Stationary;
             Set3DModel(this, "models/Lift");
             Y3DOffset = 0;
             XRotateFor3D = 0;
@@ -69,7 +69,7 @@ namespace Carrion.Entities
                 {
                     Position = TargetPos;
                 }
-                if (collidedWith.AttachedEntity is PlayerEntity && OnLift == null && State != 0)
+                if (collidedWith.AttachedEntity is PlayerEntity && OnLift == null && State != (int)LiftStates.Stationary)
                 {
                     OnLift = collidedWith.AttachedEntity;
                     (collidedWith.AttachedEntity as PlayerEntity).bOnLift = true;
@@ -148,7 +148,7 @@ namespace Carrion.Entities
                     (OnLift as Copper).bOnLift = false;
                 OnLift = null;
                 PhysicsBody.LinearVelocity = new Vector2(0, 0);
-                State = 0;
+                State = (int)LiftStates.Stationary;
             }
         }
         public override void OnCollideRight(Geom collidedWith, Vector2 normal,
@@ -160,7 +160,7 @@ namespace Carrion.Entities
             if (CharacterManager.bGameOver)
                 return;
             LastState = State;
-            if (State == 0)
+            if (State == (int)LiftStates.Stationary)
                 TimeSinceCollide += time.ElapsedGameTime.Milliseconds;
             PhysicsBody.Rotation = 0;
             PhysicsBody.ClearTorque();
@@ -176,11 +176,11 @@ namespace Carrion.Entities
 
             bool bStop = false;
 
-            if (State == 1 && TargetPos.Y < Position.Y)
+            if (State == (int)LiftStates.MovingUp && TargetPos.Y < Position.Y)
             {
                 PhysicsBody.LinearVelocity = new Vector2(0, -200);
             }
-            else if (State == 2 && TargetPos.Y > Position.Y)
+            else if (State == (int)LiftStates.MovingDown && TargetPos.Y > Position.Y)
             {
                 PhysicsBody.LinearVelocity = new Vector2(0, 200);
             }
@@ -188,7 +188,7 @@ namespace Carrion.Entities
             {
                 bStop = true;
             }
-            if (State == 0)
+            if (State == (int)LiftStates.Stationary)
             {
                 if (OnLift != null && OnLift is Zombie)
                     (OnLift as Zombie).bOnLift = false;
@@ -272,7 +272,7 @@ namespace Carrion.Entities
                     (OnLift as Copper).bOnLift = false;
                 OnLift = null;
                 PhysicsBody.LinearVelocity = new Vector2(0, 0);
-                State = 0;
+                State = (int)LiftStates.Stationary;
             }
             else if (OnLift != null)
             {
