@@ -506,15 +506,15 @@ namespace Carrion.Entities
             {
 
 
-                KeyboardState EvilKeyState = Keyboard.GetState();
-                if (EvilKeyState.IsKeyDown(Keys.Right) && !Collision.HitRight && BeingBittenBy == null && TutorialManager.AllowPlayerControl())
+                KeyboardState KeyState = Keyboard.GetState();
+                if (KeyState.IsKeyDown(Keys.Right) && !Collision.HitRight && BeingBittenBy == null && TutorialManager.AllowPlayerControl())
                 {
                     Move(130f, 130f);
                     Facing = Facing.Right;
                 }
 
-                KeyboardState EvilKeyState2 = Keyboard.GetState();
-                if (EvilKeyState2.IsKeyDown(Keys.Left) && !Collision.HitLeft && BeingBittenBy == null && TutorialManager.AllowPlayerControl())
+                KeyboardState KeyState2 = Keyboard.GetState();
+                if (KeyState2.IsKeyDown(Keys.Left) && !Collision.HitLeft && BeingBittenBy == null && TutorialManager.AllowPlayerControl())
                 {
                     Move(-130f, -130f);
                     Facing = Facing.Left;

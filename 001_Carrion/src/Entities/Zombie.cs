@@ -124,12 +124,12 @@ namespace Carrion.Entities
 				nVisitorIndex = 0;
 
 			Set3DModel(this, CharacterManager.VisitorProfiles[nVisitorIndex].DeadModel);
-			Texture2D IconJuice = RallaNo.AssetManager.Get().GetTexture(CharacterManager.VisitorProfiles[nVisitorIndex].Icon);
+			Texture2D IconTexture = RallaNo.AssetManager.Get().GetTexture(CharacterManager.VisitorProfiles[nVisitorIndex].Icon);
 
 			// Ask icon texture name is the profile's icon name with "ask" appended.
 			AskIcon = RallaNo.AssetManager.Get().GetTexture(CharacterManager.VisitorProfiles[nVisitorIndex].Icon + "ask");
 
-			TrackedObject = Iconatron.TrackObject(IconJuice, this);
+			TrackedObject = Iconatron.TrackObject(IconTexture, this);
 
 			ModelInstance.bFlipNormalZ = true;
 

@@ -427,9 +427,9 @@ namespace Carrion.MainStates
 			
             spbatch.Begin(SpriteBlendMode.AlphaBlend);
 
-                Rectangle bob = new Rectangle(0, 0, (int)Engine.Get().ScreenWidth, (int)Engine.Get().ScreenHeight);
+                Rectangle ScreenRect = new Rectangle(0, 0, (int)Engine.Get().ScreenWidth, (int)Engine.Get().ScreenHeight);
 
-                spbatch.Draw(texBlank, bob, col);
+                spbatch.Draw(texBlank, ScreenRect, col);
 
                 FadeOut.Draw(gametime, spbatch);
                 TextManager.Draw(gametime);
