@@ -15,20 +15,17 @@ namespace RallaNo.Graphics
 
         public virtual Sprite CreateSprite(string SpriteTemplateName)
         {
-            Sprite newSprite = new Sprite(TemplateMap[SpriteTemplateName]);
-            return newSprite;
+            return new Sprite(TemplateMap[SpriteTemplateName]);
         }
 
         public virtual Sprite CreateSimpleSprite(Texture2D texture)
         {
-            Sprite sprite = new Sprite(texture);
-            return sprite;
+            return new Sprite(texture);
         }
 
         public virtual Sprite CreateSimpleSprite(Texture2D texture, RectangleF rect)
         {
-            Sprite sprite = new Sprite(texture, rect);
-            return sprite;
+            return new Sprite(texture, rect);
         }
 
         public SpriteTemplate AddSpriteTemplate(string Name)

@@ -114,8 +114,7 @@ namespace RallaNo.MapEngine
         {
             if (SkinnedModelMap.ContainsKey(filename) == false)
                 LoadAnimatedModel(filename);
-            AnimatedModelInstance instance = new AnimatedModelInstance(entity, SkinnedModelMap[filename], pos, rotation);
-            return instance;
+            return new AnimatedModelInstance(entity, SkinnedModelMap[filename], pos, rotation);
         }
         public static AnimatedModelInstance CreateAnimModelInstance(string name, string filename, Vector3 pos, Vector3 rotation, bool bStopOnFirstFrame)
         {
