@@ -102,12 +102,12 @@ namespace Carrion
             OnlinePlayerPlace[(int)ScoreTables.ZombiesReanimated] = 30000;
 
             //Cycle displaying of stats
-            TableDisplayOrder.Add(0);
-            TableDisplayOrder.Add(1);
-            TableDisplayOrder.Add(0);
-            TableDisplayOrder.Add(2);
-            TableDisplayOrder.Add(0);
-            TableDisplayOrder.Add(3);
+            TableDisplayOrder.Add((int)ScoreTables.Highscore);
+            TableDisplayOrder.Add((int)ScoreTables.CoppersAvoided);
+            TableDisplayOrder.Add((int)ScoreTables.Highscore);
+            TableDisplayOrder.Add((int)ScoreTables.VisitorsFooled);
+            TableDisplayOrder.Add((int)ScoreTables.Highscore);
+            TableDisplayOrder.Add((int)ScoreTables.ZombiesReanimated);
 
             //Populate test data into highscore tables
             PopulateTestData();
@@ -314,7 +314,7 @@ namespace Carrion
                     TableTime = 0;
 
                     CurrentTableIndex++;
-                    if (CurrentTableIndex >= 4)
+                    if (CurrentTableIndex >= (int)ScoreTables.Max)
                     {
                         CurrentTableIndex = 0;
                     }
@@ -340,7 +340,7 @@ namespace Carrion
                     TableTime = 0;
 
                     CurrentTableIndex++;
-                    if (CurrentTableIndex >= 4)
+                    if (CurrentTableIndex >= (int)ScoreTables.Max)
                     {
                         CurrentTableIndex = 0;
                     }

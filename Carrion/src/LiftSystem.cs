@@ -84,16 +84,16 @@ namespace Carrion
                 CreateTopIn -= time.ElapsedGameTime.Milliseconds;
                 if (CreateTopIn <= 0)
                 {
-                    Lift ui = new Lift();
-                    ui.LiftSystem = this;
-                    ui.Position = this.Waypoints[Waypoints.Count - 1];
-                    ui.CurrentLayer = layer;
-                    ui.State = (int)(LiftSystemState.Off);
-                    GameWorld.Get().AddEntity(ui);
-                    ui.TargetPos = this.Waypoints[Waypoints.Count - 1];
-                    ui.CurrentWaypoint = Waypoints.Count - 1;
-                    ui.TargetWaypoint = Waypoints.Count - 1;
-                    LiftList.Add(ui);
+                    Lift lift = new Lift();
+                    lift.LiftSystem = this;
+                    lift.Position = this.Waypoints[Waypoints.Count - 1];
+                    lift.CurrentLayer = layer;
+                    lift.State = (int)(LiftSystemState.Off);
+                    GameWorld.Get().AddEntity(lift);
+                    lift.TargetPos = this.Waypoints[Waypoints.Count - 1];
+                    lift.CurrentWaypoint = Waypoints.Count - 1;
+                    lift.TargetWaypoint = Waypoints.Count - 1;
+                    LiftList.Add(lift);
                     
                     CreatingTop = false;
                 }
@@ -109,16 +109,16 @@ namespace Carrion
                 if (CreateBottomIn <= 0)
                 {
 
-                    Lift ui = new Lift();
-                    ui.LiftSystem = this;
-                    ui.Position = this.Waypoints[0];
-                    ui.CurrentLayer = layer;
-                    ui.State = (int)(LiftSystemState.Off);
-                    GameWorld.Get().AddEntity(ui);
-                    ui.TargetPos = this.Waypoints[0];
-                    ui.CurrentWaypoint = 0;
-                    ui.TargetWaypoint = 0;             
-                    LiftList.Insert(0,ui);
+                    Lift lift = new Lift();
+                    lift.LiftSystem = this;
+                    lift.Position = this.Waypoints[0];
+                    lift.CurrentLayer = layer;
+                    lift.State = (int)(LiftSystemState.Off);
+                    GameWorld.Get().AddEntity(lift);
+                    lift.TargetPos = this.Waypoints[0];
+                    lift.CurrentWaypoint = 0;
+                    lift.TargetWaypoint = 0;             
+                    LiftList.Insert(0,lift);
 
                     CreatingBottom = false;
                 }
@@ -184,17 +184,17 @@ namespace Carrion
             int nIndex = 0;
             foreach (Vector2 v in Waypoints)
             {
-                Lift ui = new Lift();
-                ui.LiftSystem = this;
-                ui.CurrentLayer = layer;
-                ui.Position = v;
-                ui.State = (int)LiftSystemState.Off;
-                GameWorld.Get().AddEntity(ui);
-                ui.TargetPos = ui.Position;
-                ui.CurrentWaypoint = nIndex;
-                ui.TargetWaypoint = nIndex;
-                ui.UpdateDepth();
-                LiftList.Add(ui);
+                Lift lift = new Lift();
+                lift.LiftSystem = this;
+                lift.CurrentLayer = layer;
+                lift.Position = v;
+                lift.State = (int)LiftSystemState.Off;
+                GameWorld.Get().AddEntity(lift);
+                lift.TargetPos = lift.Position;
+                lift.CurrentWaypoint = nIndex;
+                lift.TargetWaypoint = nIndex;
+                lift.UpdateDepth();
+                LiftList.Add(lift);
                 nIndex++;
             }
         }

@@ -181,9 +181,7 @@ namespace Carrion.Entities
                         if (geom.AttachedEntity == this) continue;
                         if (geom.AttachedEntity is Zombie) continue;
 
-                        float dist = PosDiff.Length();
-
-                        closestDist = dist;
+                        closestDist = PosDiff.Length();
                         closestObject = geom;
                     
                     }
@@ -257,9 +255,7 @@ namespace Carrion.Entities
                 PosDiff = new Vector2(sp.x,sp.y) - this.Position;
                 if (PosDiff.Length() < closestDist)
                 {
-                    float dist = PosDiff.Length();
-
-                    closestDist = dist;
+                    closestDist = PosDiff.Length();
                     closestSP = sp;
 
                 }
@@ -299,7 +295,7 @@ namespace Carrion.Entities
                 else
                 {
                     //it's a lift controller
-                    LiftSystem ended = LiftManager.GetSystem(closestSP.name.Substring(6, 5));
+                    LiftSystem ls = LiftManager.GetSystem(closestSP.name.Substring(6, 5));
 
                     if (closestSP.x > this.Position.X && this.Facing == Facing.Left)
                     {
@@ -311,19 +307,19 @@ namespace Carrion.Entities
                         return false;
                     }
 
-                    if (ended != null)
+                    if (ls != null)
                     {
                         int i = 0;
 
                         bool bCanGoUp = false;
                         bool bCanGoDown = false;
-                        foreach (Lift lift in ended.LiftList)
+                        foreach (Lift lift in ls.LiftList)
                         {
 
                             //look for a nonedge lift which is close to the copper vertically
                             if (Math.Abs(this.Position.Y - lift.Position.Y) < MaxKickDistance)
                             {
-                                if (i < ended.LiftList.Count - 1)
+                                if (i < ls.LiftList.Count - 1)
                                 {
                                     bCanGoDown = true;
                                 }
@@ -336,7 +332,7 @@ namespace Carrion.Entities
                             i++;
                         }
 
-                        if (ended.LiftSystemState == LiftSystemState.Off)
+                        if (ls.LiftSystemState == LiftSystemState.Off)
                         {
                             if (bCanGoDown != false)
                             {
@@ -366,51 +362,51 @@ namespace Carrion.Entities
 
                         //close so up or down
 
-                        if (ended != null && !LiftManager.IsAnimating(closestSP.name))
+                        if (ls != null && !LiftManager.IsAnimating(closestSP.name))
                         {
-                            LiftSystemState lastState = ended.NextLiftSystemState;
+                            LiftSystemState lastState = ls.NextLiftSystemState;
 
-                            if (ended.LiftSystemState == LiftSystemState.Up)
+                            if (ls.LiftSystemState == LiftSystemState.Up)
                             {
                                 if (bDown)
                                 {
-                                    ended.NextLiftSystemState = LiftSystemState.Down;
+                                    ls.NextLiftSystemState = LiftSystemState.Down;
                                 }
                                 else if (!bCanGoDown)
                                 {
-                                    ended.NextLiftSystemState = LiftSystemState.Off;
+                                    ls.NextLiftSystemState = LiftSystemState.Off;
                                 }
                             }
-                            else if (ended.LiftSystemState == LiftSystemState.Down)
+                            else if (ls.LiftSystemState == LiftSystemState.Down)
                             {
                                 if (!bDown)
                                 {
-                                    ended.NextLiftSystemState = LiftSystemState.Up;
+                                    ls.NextLiftSystemState = LiftSystemState.Up;
                                 }
                                 else if (!bCanGoUp)
                                 {
-                                    ended.NextLiftSystemState = LiftSystemState.Off;
+                                    ls.NextLiftSystemState = LiftSystemState.Off;
                                 }
                             }
-                            else if (ended.LiftSystemState == LiftSystemState.Off)
+                            else if (ls.LiftSystemState == LiftSystemState.Off)
                             {
                                 if (bDown == true)
                                 {
-                                    ended.NextLiftSystemState = LiftSystemState.Down;
+                                    ls.NextLiftSystemState = LiftSystemState.Down;
                                 }
                                 else if (bDown == false)
                                 {
-                                    ended.NextLiftSystemState = LiftSystemState.Up;
+                                    ls.NextLiftSystemState = LiftSystemState.Up;
                                 }
                             }
 
-                            ended.LastLiftSystemState = lastState;
+                            ls.LastLiftSystemState = lastState;
 
-                            LiftManager.AnimateSwitch(closestSP.name, ended.NextLiftSystemState, ended.LastLiftSystemState);
+                            LiftManager.AnimateSwitch(closestSP.name, ls.NextLiftSystemState, ls.LastLiftSystemState);
 
                             if (SwitchTimeout > 0)
                             {
-                                if (ended.LiftList[0].Position.X > this.Position.X)
+                                if (ls.LiftList[0].Position.X > this.Position.X)
                                 {
                                     Facing = Facing.Right;
 

@@ -184,7 +184,7 @@ namespace Carrion.Entities
                 return false;
 
             Geom ClosestObject = null;
-            float ClosestDistance = 100;
+            float ClosestDistance = MaxKickDistance;
 
             foreach (Geom object1 in Engine.Get().PhysicsSimulator.GeomList)
             {

@@ -801,8 +801,7 @@ namespace Carrion.Entities
 					Vector2 v = BiteVictim.Position - Position;
 
 
-					Vector2 vec = BiteVictim.Position - Position;
-					if (!(vec.Length() < Width / 2))
+					if (!(v.Length() < Width / 2))
 						PhysicsBody.LinearVelocity = new Vector2(0, PhysicsBody.LinearVelocity.Y);
 
 					if (BiteVictim.GetType() == typeof(PlayerEntity))
@@ -894,25 +893,25 @@ namespace Carrion.Entities
 					BlendTo3DAnim("Walk", false, MaxKickDistance);
 			}
 
-			bool bCameraMove = false;
+			bool bSolid = false;
 
 			// Solid only while up and either free or at least half its width from its victim.
 			if (State != (int)ZombieState.Dead && State != (int)ZombieState.Reanimating)
 			{
 				if (BiteVictim == null)
-					bCameraMove = true;
+					bSolid = true;
 				else
 				{
 					Vector2 v = BiteVictim.Position - Position;
 
 					if (v.Length() < Width / 2)
-						bCameraMove = false;
+						bSolid = false;
 					else
-						bCameraMove = true;
+						bSolid = true;
 				}
 			}
 
-			if (!bCameraMove)
+			if (!bSolid)
 			{
 				// Dead, rising or latched onto a close victim: ground contact only, passing
 				// through characters, walls and steps.

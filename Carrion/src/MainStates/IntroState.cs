@@ -20,9 +20,9 @@ namespace Carrion.MainStates
         private Timer LogoTimer = new Timer();
         private Timer DelayTimer = new Timer();
         const float fTimeToSwipeMax = 1000;
-        float fTimeToSwipe = 1000;
+        float fTimeToSwipe = fTimeToSwipeMax;
         const float fTimeToFadeMax = 300;
-        float fTimeToFade = 300;
+        float fTimeToFade = fTimeToFadeMax;
         Vector2 LogoEndPos = new Vector2(0, -200.0f);
         Vector2 LogoStartPos = new Vector2(0, -50.0f);
         Vector2 LogoCurrentPos = new Vector2(0, -50.0f);
@@ -275,8 +275,7 @@ namespace Carrion.MainStates
             if (FadeOutTimer.Started)
             {
                 fCurrentA = FadeOutTimer.FloatSmoothStep(0, 180.0f);
-                float fa = fCurrentA;
-                col = new Color(0, 0, 0, (byte)fa);
+                col = new Color(0, 0, 0, (byte)fCurrentA);
             }
 
 
